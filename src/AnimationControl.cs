@@ -241,6 +241,7 @@ public class AnimationControl : MonoBehaviour
 				// Sets how many IntroFinished callbacks must arrive before the chain advances;
 				// with no intros it advances at once.
 				totalAnimationCounter = animateIn.Count;
+				animationCounter = 0;
 
 				foreach (GameObject g in animateIn) {
 						g.animation ["intro"].speed = 1f;
@@ -259,6 +260,7 @@ public class AnimationControl : MonoBehaviour
 		void StartOutros ()
 		{
 				totalAnimationCounter = animateOut.Count;
+				animationCounter = 0;
 
 				foreach (GameObject g in animateOut) {
 						g.animation.Play ("outro");
@@ -342,11 +344,14 @@ public class AnimationControl : MonoBehaviour
 
 		void StartMaterializeOut (bool noWait)
 		{
-				// && binds tighter than ||: it advances immediately when materializeBlock is set,
-				// or when there is nothing to fade and the caller waits. The NoWait form starts a
-				// tween with no completion callback and the caller advances itself.
+				// && binds tighter than ||: it completes at once when materializeBlock is set, or
+				// when there is nothing to fade and the caller waits. The NoWait form starts a
+				// tween with no completion callback and the caller advances itself, so a blocked
+				// NoWait form does nothing here.
 				if (MaterializeOut.Count == 0 && noWait == false || materializeBlock) {
-						FadeComplete ();
+						if (noWait == false) {
+								FadeComplete ();
+						}
 				} else if (noWait == true) {
 						iTween.ValueTo (this.gameObject, iTween.Hash (
 				"from", 1f, 
@@ -371,7 +376,9 @@ public class AnimationControl : MonoBehaviour
 		void StartMaterializeIn (bool noWait)
 		{
 				if (MaterializeIn.Count == 0 && noWait == false || materializeBlock) {
-						FadeComplete ();
+						if (noWait == false) {
+								FadeComplete ();
+						}
 				} else if (noWait == true) {
 						iTween.ValueTo (this.gameObject, iTween.Hash (
 				"from", 0f, 

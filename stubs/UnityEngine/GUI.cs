@@ -38,8 +38,8 @@ namespace UnityEngine {
 			color = new Color (1, 1, 1, 1);
 		}
 
-		internal static bool Draw (string kind, Rect rect, string text, bool? value = null) {
-			drawn.Add (new GUIControl { kind = kind, rect = rect, text = text, enabled = enabled, value = value });
+		internal static bool Draw (string kind, Rect rect, string text) {
+			drawn.Add (new GUIControl { kind = kind, rect = rect, text = text, enabled = enabled });
 			Vector2 pointer = new Vector2 (Input.mousePosition.x, Screen.height - Input.mousePosition.y);
 			return enabled && Input.GetButtonUp ("Fire1") && rect.Contains (pointer);
 		}
@@ -53,7 +53,9 @@ namespace UnityEngine {
 		}
 
 		public static bool Toggle (Rect position, bool value, string text, GUIStyle style) {
-			return Draw ("Toggle", position, text, value) ? !value : value;
+			bool now = Draw ("Toggle", position, text) ? !value : value;
+			drawn [drawn.Count - 1].value = now;
+			return now;
 		}
 	}
 
