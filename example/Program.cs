@@ -24,6 +24,7 @@ public static class Host {
 
 	public static void Start () {
 		Levels.Register ();
+		Input.ResetInputAxes ();
 		Application.dataPath = Path.Combine (AppContext.BaseDirectory, "Data");
 		Engine.LoadLevel (0);
 	}
