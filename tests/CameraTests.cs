@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -9,18 +7,6 @@ public class CameraTests : Play {
 
 	static Vector3 Position (string name) {
 		return GameObject.Find (name).transform.position;
-	}
-
-	static string Capture (Action act) {
-		StringWriter output = new StringWriter ();
-		TextWriter console = Console.Out;
-		Console.SetOut (output);
-		try {
-			act ();
-		} finally {
-			Console.SetOut (console);
-		}
-		return output.ToString ();
 	}
 
 	[Fact]
@@ -170,7 +156,7 @@ public class CameraTests : Play {
 		Assert.Equal (main.backgroundColor, main.targetTexture.pixels [7]);
 		RenderTexture.active = new RenderTexture (Screen.width, Screen.height, 24, RenderTextureFormat.ARGBHalf);
 		main.targetTexture = new RenderTexture (Screen.width, Screen.height, 24);
-		Assert.Contains ("Cant resolve texture, because of different formats!", Capture (() => Run ("wait 0.1")));
+		Assert.Contains ("Cant resolve texture, because of different formats!", Log ("wait 0.1"));
 		Assert.Equal (new Color (), RenderTexture.active.pixels [0]);
 		Assert.Equal (main.backgroundColor, main.targetTexture.pixels [0]);
 	}

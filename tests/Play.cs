@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -9,7 +11,7 @@ using Xunit;
 /// </summary>
 public abstract class Play {
 	protected Play () {
-		Random.seed = 7;
+		UnityEngine.Random.seed = 7;
 		Host.Start ();
 	}
 
@@ -19,6 +21,19 @@ public abstract class Play {
 
 	protected static T Get<T> (string name) where T : Component {
 		return GameObject.Find (name).GetComponent<T> ();
+	}
+
+	// What the lines log to the console.
+	protected string Log (params string[] lines) {
+		StringWriter output = new StringWriter ();
+		TextWriter console = Console.Out;
+		Console.SetOut (output);
+		try {
+			Run (lines);
+		} finally {
+			Console.SetOut (console);
+		}
+		return output.ToString ();
 	}
 
 	// From level 0, through the Danderyd page's button, as a user reaches the hospital.

@@ -180,7 +180,8 @@ namespace UnityEngine {
 			try {
 				m.Invoke (c, pass);
 			} catch (TargetInvocationException e) {
-				System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture (e.InnerException).Throw ();
+				// As in Unity, a script's exception is logged and the frame goes on.
+				Debug.LogError (e.InnerException);
 			}
 			return true;
 		}
