@@ -37,9 +37,12 @@ public abstract class Play {
 	}
 
 	// From level 0, through the Danderyd page's button, as a user reaches the hospital.
-	protected void ToHospital () {
+	protected void ToHospital (Action beforeStart = null) {
 		Run ("call Map Danderyd", "call Canvas_Danderyd SceneChange");
 		Assert.Equal ("Sjukhuset", Application.loadedLevelName);
+		if (beforeStart != null) {
+			beforeStart ();
+		}
 		Run ("wait 0.1");
 	}
 }
