@@ -39,6 +39,7 @@ public class MovingLifeTests : Play {
 		Vector3 last = bird.transform.position, start = new Vector3 (-30, 15, 0);
 		List<float> speeds = new List<float> ();
 		bool restarted = false;
+		Assert.True (Vector3.Distance (last, start) > 1);
 		Frames (35, () => {
 			Vector3 step = bird.transform.position - last;
 			restarted |= Vector3.Distance (bird.transform.position, start) < 0.5f;

@@ -52,7 +52,6 @@ namespace UnityEngine {
 
 		public static void Frame (float deltaTime) {
 			Time.deltaTime = deltaTime;
-			Time.time += deltaTime;
 			bool started = true;
 			while (started) {
 				started = false;
@@ -252,7 +251,6 @@ namespace UnityEngine {
 
 	public static class Time {
 		public static float deltaTime;
-		public static float time;
 	}
 
 	public static class Screen {

@@ -110,11 +110,6 @@ namespace UnityEngine {
 			return From (N.Quaternion.Inverse (q.To ()));
 		}
 
-		public static float Angle (Quaternion a, Quaternion b) {
-			float d = Math.Min (Math.Abs (N.Quaternion.Dot (a.To (), b.To ())), 1f);
-			return (float)Math.Acos (d) * 2f * Mathf.Rad2Deg;
-		}
-
 		// The rotation whose forward is the given direction and whose up leans toward up.
 		public static Quaternion LookRotation (Vector3 forward, Vector3 up) {
 			N.Vector3 f = N.Vector3.Normalize (forward.ToNumerics ());
