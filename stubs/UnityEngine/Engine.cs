@@ -34,6 +34,7 @@ namespace UnityEngine {
 			}
 			objects.Clear ();
 			touching.Clear ();
+			controls = new List<GUIControl> ();
 			loading = true;
 			levels [index].Value ();
 			loading = false;
