@@ -152,10 +152,6 @@ namespace UnityEngine {
 			return !destroyed && gameObject;
 		}
 
-		public T GetComponent<T> () where T : Component {
-			return gameObject.GetComponent<T> ();
-		}
-
 		public T GetComponentInChildren<T> () where T : Component {
 			return gameObject.GetComponentInChildren<T> ();
 		}
