@@ -99,16 +99,7 @@ public static class Levels {
 		main.tag = "MainCamera";
 		main.camera.renderingPath = RenderingPath.DeferredLighting;
 		RenderTexture.active = new RenderTexture (Screen.width, Screen.height, 24) { name = "ScreenRT" };
-		Cohamera orbit = main.AddComponent<Cohamera> ();
-		orbit.CameraFocus = focus;
-		orbit.CameraPlane = plane.collider;
-		orbit.MovementSpeed = 20;
-		orbit.VerticalSensitivity = orbit.HorizontalSensitivity = 3;
-		orbit.ZoomSensitivity = 4;
-		orbit.VerticalMin = 40;
-		orbit.VerticalMax = 160;
-		orbit.ZoomMin = 10;
-		orbit.ZoomMax = 100;
+		Controls (main.AddComponent<Cohamera> (), focus, plane.collider);
 		CameraCheckpoints checkpoints = main.AddComponent<CameraCheckpoints> ();
 		checkpoints.TweenTime = 2;
 		checkpoints.checkPoints = new List<Transform> {
@@ -122,16 +113,7 @@ public static class Levels {
 		touchFocus.transform.position = new Vector3 (0, 0, 5);
 		GameObject touchCam = new GameObject ("TouchCamera");
 		touchCam.transform.position = new Vector3 (0, 20, -25);
-		CohameraTouch touch = touchCam.AddComponent<CohameraTouch> ();
-		touch.CameraFocus = touchFocus;
-		touch.CameraPlane = plane.collider;
-		touch.MovementSpeed = 20;
-		touch.VerticalSensitivity = touch.HorizontalSensitivity = 3;
-		touch.ZoomSensitivity = 4;
-		touch.VerticalMin = 40;
-		touch.VerticalMax = 160;
-		touch.ZoomMin = 10;
-		touch.ZoomMax = 100;
+		Controls (touchCam.AddComponent<CohameraTouch> (), touchFocus, plane.collider);
 
 		GameObject tweenCam = CameraObject ("TweenCam", new Vector3 (), Quaternion.identity);
 		tweenCam.AddComponent<TweenCameraDASC> ().TweenTime = 2;
@@ -213,6 +195,19 @@ public static class Levels {
 		CameraObject ("EdgeCamera", new Vector3 (), Quaternion.identity).AddComponent<EdgeCamera> ().mainCamera = main.camera;
 		FreeLook look = CameraObject ("FreeLookCamera", new Vector3 (0, 10, -20), Quaternion.identity).AddComponent<FreeLook> ();
 		look.VerticalSensitivity = look.HorizontalSensitivity = 2;
+	}
+
+	// The inspector values shared by the orbit camera and the touch camera.
+	static void Controls (dynamic camera, GameObject focus, Collider plane) {
+		camera.CameraFocus = focus;
+		camera.CameraPlane = plane;
+		camera.MovementSpeed = 20;
+		camera.VerticalSensitivity = camera.HorizontalSensitivity = 3;
+		camera.ZoomSensitivity = 4;
+		camera.VerticalMin = 40;
+		camera.VerticalMax = 160;
+		camera.ZoomMin = 10;
+		camera.ZoomMax = 100;
 	}
 
 	static TimeState Stage (GameObject[] present, GameObject[] pops, GameObject[] fades, Material[] materials, GameObject[] red, GameObject[] green, params TimeState.events[] order) {
