@@ -77,7 +77,7 @@ public static class Host {
 		if (go == null) {
 			return words.Length > 2 ? "no object named " + words [1] + "\n" : "usage: call OBJECT METHOD [ARG]\n";
 		}
-		MethodInfo method = go.GetComponentsInChildren<MonoBehaviour> ().Where (b => b.gameObject == go)
+		MethodInfo method = go.GetComponents<MonoBehaviour> ()
 			.SelectMany (b => b.GetType ().GetMethods (BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
 			.FirstOrDefault (m => m.Name == words [2]);
 		if (method == null) {
@@ -87,10 +87,11 @@ public static class Host {
 		if (words.Length > 3 && method.GetParameters ().Length == 1) {
 			Type type = method.GetParameters () [0].ParameterType;
 			string text = string.Join (" ", words.Skip (3));
+			GameObject named = GameObject.Find (text);
 			if (type == typeof(GameObject)) {
-				arg = GameObject.Find (text);
+				arg = named;
 			} else if (typeof(Component).IsAssignableFrom (type)) {
-				arg = GameObject.Find (text) == null ? null : GameObject.Find (text).GetComponent (type.Name);
+				arg = named == null ? null : named.GetComponent (type.Name);
 			} else {
 				arg = Convert.ChangeType (text, type, CultureInfo.InvariantCulture);
 			}
@@ -121,7 +122,7 @@ public static class Host {
 			return "no object named " + name + "\n";
 		}
 		StringBuilder text = new StringBuilder (name + (go.activeSelf ? " active" : " inactive") + " at " + go.transform.position + " facing " + go.transform.forward + "\n");
-		foreach (Component c in go.GetComponentsInChildren<Component> ().Where (c => c.gameObject == go && !(c is Transform))) {
+		foreach (Component c in go.GetComponents<Component> ().Where (c => !(c is Transform))) {
 			text.Append ("  " + c.GetType ().Name + ":");
 			foreach (FieldInfo f in c.GetType ().GetFields (BindingFlags.Instance | BindingFlags.Public)) {
 				text.Append (" " + f.Name + "=" + Format (f.GetValue (c)));

@@ -125,16 +125,13 @@ namespace UnityEngine {
 					Send (r.gameObject, "OnWillRenderObject", null);
 				}
 				if (cam.gameObject.components.Any (c => Method (c.GetType (), "OnRenderImage") != null)) {
-					RenderTexture source = cam.Source ();
-					foreach (MonoBehaviour b in cam.gameObject.components.OfType<MonoBehaviour> ().Where (b => b.enabled)) {
-						Call (b, "OnRenderImage", source, cam.targetTexture);
-					}
+					Send (cam.gameObject, "OnRenderImage", cam.Source (), cam.targetTexture);
 				}
 			}
 			Camera.current = null;
 		}
 
-		static IEnumerable<Component> Components () {
+		internal static IEnumerable<Component> Components () {
 			return objects.ToArray ().Where (o => o.activeInHierarchy).SelectMany (o => o.components.ToArray ());
 		}
 
@@ -151,9 +148,9 @@ namespace UnityEngine {
 			}
 		}
 
-		static void Send (GameObject go, string method, object arg) {
+		static void Send (GameObject go, string method, params object[] args) {
 			foreach (MonoBehaviour b in go.components.OfType<MonoBehaviour> ().Where (b => b.enabled).ToArray ()) {
-				Call (b, method, arg);
+				Call (b, method, args);
 			}
 		}
 

@@ -27,17 +27,12 @@ namespace UnityEngine {
 			Engine.Destroy (o);
 		}
 
+		public static Object[] FindObjectsOfType (Type type) {
+			return Engine.Components ().Where (type.IsInstanceOfType).ToArray ();
+		}
+
 		public static Object FindObjectOfType (Type type) {
-			foreach (GameObject go in Engine.objects.ToArray ()) {
-				if (go.activeInHierarchy) {
-					foreach (Component c in go.components) {
-						if (type.IsInstanceOfType (c)) {
-							return c;
-						}
-					}
-				}
-			}
-			return null;
+			return FindObjectsOfType (type).FirstOrDefault ();
 		}
 
 		public override string ToString () {
@@ -103,9 +98,13 @@ namespace UnityEngine {
 			return components.FirstOrDefault (c => c.GetType ().Name == type);
 		}
 
+		public T[] GetComponents<T> () where T : Component {
+			return components.OfType<T> ().ToArray ();
+		}
+
 		// Only this object and its active children are searched, as in Unity 4.
 		public T[] GetComponentsInChildren<T> () where T : Component {
-			List<T> found = new List<T> (components.OfType<T> ());
+			List<T> found = new List<T> (GetComponents<T> ());
 			foreach (Transform child in transform) {
 				if (child.gameObject.active) {
 					found.AddRange (child.gameObject.GetComponentsInChildren<T> ());

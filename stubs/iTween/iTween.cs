@@ -31,7 +31,7 @@ public class iTween : MonoBehaviour {
 
 	// Along "path", or from where the object stands when its delay ends to "position".
 	public static void MoveTo (GameObject target, Hashtable args) {
-		Launch (target, args).path = (Vector3[])args ["path"];
+		Launch (target, args).Follow ((Vector3[])args ["path"]);
 	}
 
 	public static void ValueTo (GameObject target, Hashtable args) {
@@ -74,10 +74,16 @@ public class iTween : MonoBehaviour {
 	}
 
 	public static void StopByName (string name) {
-		foreach (GameObject go in Engine.objects.ToArray ()) {
-			foreach (iTween tween in go.GetComponentsInChildren<iTween> ().Where (t => t.tweenName == name)) {
-				Destroy (tween);
-			}
+		foreach (iTween tween in FindObjectsOfType (typeof(iTween)).Cast<iTween> ().Where (t => t.tweenName == name)) {
+			Destroy (tween);
+		}
+	}
+
+	// At "speed" the time is the path's length over it.
+	void Follow (Vector3[] nodes) {
+		path = nodes;
+		if (path != null && args.Contains ("speed")) {
+			duration = PathLength (path) / System.Convert.ToSingle (args ["speed"]);
 		}
 	}
 
@@ -87,10 +93,7 @@ public class iTween : MonoBehaviour {
 			return;
 		}
 		if (args.Contains ("position") && path == null) {
-			path = new Vector3[] { transform.position, (Vector3)args ["position"] };
-		}
-		if (path != null && args.Contains ("speed")) {
-			duration = PathLength (path) / System.Convert.ToSingle (args ["speed"]);
+			Follow (new Vector3[] { transform.position, (Vector3)args ["position"] });
 		}
 		float t = duration > 0 ? Mathf.Clamp01 ((elapsed - delay) / duration) : 1;
 		float eased = t >= 1 ? 1 : Ease (t);
