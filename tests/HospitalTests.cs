@@ -177,8 +177,10 @@ public class HospitalTests : Play {
 		Assert.Contains ("Button (x:312, y:688, width:150, height:72) \"\" disabled", shown);
 		Assert.Contains ("Button (x:694, y:10, width:100, height:50) \"Entre\" disabled", shown);
 		Assert.Contains ("canvas InfoCanvas", shown);
-		Run ("click 100 300", "wait 0.1");
+		// The closing click lands on a timeline button, which was disabled when it went down.
+		Run ("click 387 724", "wait 0.1");
 		Assert.False (Get<Canvas> ("InfoCanvas").enabled);
+		Assert.Equal (0, Control.GetCurrentState ());
 		Assert.All (GameObject.Find ("GUI").GetComponentsInChildren<Button> (), b => Assert.True (b.enabled));
 		Assert.DoesNotContain ("disabled", Run ("show"));
 	}

@@ -73,6 +73,9 @@ namespace UnityEngine {
 			}
 			Render ();
 			GUI.drawn = new List<GUIControl> ();
+			if (Input.GetButtonDown ("Fire1")) {
+				GUI.pressed = null;
+			}
 			foreach (MonoBehaviour b in Scripts ()) {
 				GUI.Reset ();
 				Call (b, "OnGUI", null);

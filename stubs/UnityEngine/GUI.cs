@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine (UnityEngine), not the engine itself: immediate-mode GUI. Nothing is
-// drawn; each frame's controls are kept for the host to show, and a Fire1 release answers them.
+// drawn; each frame's controls are kept for the host to show, and a Fire1 release answers the control
+// that Fire1 went down on, as Unity's hot control does.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -31,6 +32,7 @@ namespace UnityEngine {
 		public static bool enabled = true;
 		public static Color color = new Color (1, 1, 1, 1);
 		internal static List<GUIControl> drawn = new List<GUIControl> ();
+		internal static Rect? pressed;
 
 		internal static void Reset () {
 			skin = null;
@@ -41,7 +43,11 @@ namespace UnityEngine {
 		internal static bool Draw (string kind, Rect rect, string text) {
 			drawn.Add (new GUIControl { kind = kind, rect = rect, text = text, enabled = enabled });
 			Vector2 pointer = new Vector2 (Input.mousePosition.x, Screen.height - Input.mousePosition.y);
-			return enabled && Input.GetButtonUp ("Fire1") && rect.Contains (pointer);
+			bool inside = enabled && kind != "Box" && rect.Contains (pointer);
+			if (inside && Input.GetButtonDown ("Fire1")) {
+				pressed = rect;
+			}
+			return inside && Input.GetButtonUp ("Fire1") && Equals (pressed, rect);
 		}
 
 		public static void Box (Rect position, string text, GUIStyle style = null) {
