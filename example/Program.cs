@@ -122,10 +122,15 @@ public static class Host {
 			return "no object named " + name + "\n";
 		}
 		StringBuilder text = new StringBuilder (name + (go.activeSelf ? " active" : " inactive") + " at " + go.transform.position + " facing " + go.transform.forward + "\n");
-		foreach (Component c in go.GetComponents<Component> ().Where (c => !(c is Transform))) {
+		foreach (Component c in go.GetComponents<Component> ().Where (c => c.GetType () != typeof(Transform))) {
 			text.Append ("  " + c.GetType ().Name + ":");
 			foreach (FieldInfo f in c.GetType ().GetFields (BindingFlags.Instance | BindingFlags.Public)) {
 				text.Append (" " + f.Name + "=" + Format (f.GetValue (c)));
+			}
+			if (c is Animation) {
+				foreach (AnimationState s in ((Animation)c).Cast<AnimationState> ().Where (s => s.enabled)) {
+					text.Append (" " + s.name + "(time=" + Format (s.time) + " speed=" + Format (s.speed) + " weight=" + Format (s.weight) + ")");
+				}
 			}
 			text.Append ('\n');
 		}

@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine (UnityEngine), not the engine itself: legacy animation clips,
 // states and events, advanced by the player loop. No pose is computed.
+using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -46,8 +47,12 @@ namespace UnityEngine {
 		}
 	}
 
-	public class Animation : Behaviour {
+	public class Animation : Behaviour, IEnumerable {
 		readonly List<AnimationState> states = new List<AnimationState> ();
+
+		public IEnumerator GetEnumerator () {
+			return states.GetEnumerator ();
+		}
 
 		public AnimationState this [string name] {
 			get { return states.FirstOrDefault (s => s.name == name); }
