@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
@@ -13,6 +14,10 @@ using UnityEngine;
 /// </summary>
 public static class Host {
 	public const float FrameTime = 1f / 30;
+	// The form a command with numbers takes, said when one of them does not parse.
+	static readonly Dictionary<string, string> forms = new Dictionary<string, string> {
+		{ "wait", "wait SECONDS" }, { "axis", "axis NAME VALUE" }, { "mouse", "mouse X Y" }, { "click", "click X Y" }, { "call", "call OBJECT METHOD [ARG]" }
+	};
 
 	public static void Main () {
 		Start ();
@@ -34,6 +39,14 @@ public static class Host {
 		if (words.Length == 0) {
 			return "";
 		}
+		try {
+			return Command (words);
+		} catch (FormatException) {
+			return "usage: " + forms [words [0]] + "\n";
+		}
+	}
+
+	static string Command (string[] words) {
 		string rest = string.Join (" ", words.Skip (1));
 		switch (words [0]) {
 		case "wait":
@@ -72,10 +85,15 @@ public static class Host {
 	}
 
 	// What a button of the scene would send, the argument converted to the method's parameter.
+	// The longest leading run of words that names an object is its name.
 	static string Call (string[] words) {
+		int length = Enumerable.Range (1, Math.Max (words.Length - 2, 0)).LastOrDefault (n => GameObject.Find (string.Join (" ", words, 1, n)) != null);
+		if (length > 1) {
+			words = new[] { words [0], string.Join (" ", words, 1, length) }.Concat (words.Skip (length + 1)).ToArray ();
+		}
 		GameObject go = words.Length > 2 ? GameObject.Find (words [1]) : null;
 		if (go == null) {
-			return words.Length > 2 ? "no object named " + words [1] + "\n" : "usage: call OBJECT METHOD [ARG]\n";
+			return words.Length > 2 ? "no object named " + words [1] + "\n" : "usage: " + forms ["call"] + "\n";
 		}
 		MethodInfo method = go.GetComponents<MonoBehaviour> ()
 			.SelectMany (b => b.GetType ().GetMethods (BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
