@@ -63,7 +63,8 @@ public class Cohamera : MonoBehaviour {
 		// sensitivity, invert flag; the text after each "=" is parsed.
 		if(System.IO.File.Exists(Application.dataPath + "/Controls.cfg"))
 		{
-			string temp = System.IO.File.ReadAllText(Application.dataPath + "/Controls.cfg");
+			// The added newline ends the last line too, as the parsing below expects of each line.
+			string temp = System.IO.File.ReadAllText(Application.dataPath + "/Controls.cfg") + "\n";
 			// Substring length runs to the newline inclusive; int.Parse tolerates that trailing
 			// whitespace but throws on other malformed values.
 			MovementSpeed = int.Parse(temp.Substring(temp.IndexOf("=")+1, (temp.IndexOf("\n")-temp.IndexOf("="))));

@@ -87,7 +87,8 @@ public class CohameraTouch : MonoBehaviour {
 		// Same four-line Controls.cfg format as Cohamera; a malformed value throws inside Start.
 		if(System.IO.File.Exists(Application.dataPath + "/Controls.cfg"))
 		{
-			string temp = System.IO.File.ReadAllText(Application.dataPath + "/Controls.cfg");
+			// The added newline ends the last line too, as the parsing below expects of each line.
+			string temp = System.IO.File.ReadAllText(Application.dataPath + "/Controls.cfg") + "\n";
 			MovementSpeed = int.Parse(temp.Substring(temp.IndexOf("=")+1, (temp.IndexOf("\n")-temp.IndexOf("="))));
 			temp = temp.Remove(0,temp.IndexOf("\n")+1);
 			int savedInt = int.Parse(temp.Substring(temp.IndexOf("=")+1, (temp.IndexOf("\n")-temp.IndexOf("="))));

@@ -1,3 +1,4 @@
+using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -60,6 +61,14 @@ public class CameraTests : Play {
 		ToHospital ();
 		Assert.Equal (new float[] { 20, 3, 3, 4 }, new[] { Orbit.MovementSpeed, Orbit.VerticalSensitivity, Orbit.HorizontalSensitivity, Orbit.ZoomSensitivity });
 		Assert.False (Orbit.invertMouse);
+		// A last line with no newline is read as the others are.
+		Application.dataPath = Directory.CreateTempSubdirectory ().FullName;
+		File.WriteAllText (Application.dataPath + "/Controls.cfg", "MovementSpeed=10\nMouseSensitivity=2\nZoomSensitivity=5\nInvertMouse=true");
+		Run ("call GUI ToMap");
+		ToHospital ();
+		Assert.True (Orbit.invertMouse && Touch.invertMouse);
+		Run ("press Horizontal", "axis Horizontal 1", "wait 1");
+		Assert.InRange (Position ("CameraFocus").z, -11, -9);
 	}
 
 	[Fact]
