@@ -211,17 +211,16 @@ public class AnimationControl : MonoBehaviour
 						}
 				}
 
-				// Recolours only while a toggle is on: the new stage's marked objects take the
-				// highlight, then the old stage's marked objects revert. An object in both lists
-				// ends normalColor because the revert runs second.
+				// Recolours only while a toggle is on: the old stage's marked objects revert, then
+				// the new stage's marked objects take the highlight, so an object in both keeps it.
 				if (guiScript.ShowDestructing ()) {
-						Colorize (Months [newState].redObjects, razingColor);
 						Colorize (Months [currentState].redObjects, normalColor);
+						Colorize (Months [newState].redObjects, razingColor);
 				}
 
 				if (guiScript.ShowingNewbuilt ()) {
-						Colorize (Months [newState].greenObjects, newbbuiltColor);
 						Colorize (Months [currentState].greenObjects, normalColor);
+						Colorize (Months [newState].greenObjects, newbbuiltColor);
 				}		
 		
 				// Must follow the diff and colouring, which read the old stage, and precede
