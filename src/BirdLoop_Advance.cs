@@ -159,8 +159,7 @@ public class BirdLoop_Advance : MonoBehaviour {
         {
             random = Random.Range(0, currentBase);
 
-            // Uses <=, so an entry with percent 0 still wins when the roll is 0.
-            if (random <= paths[i].percent)
+            if (random < paths[i].percent)
             {
                 
                 chosenPath = paths[i].pathName;

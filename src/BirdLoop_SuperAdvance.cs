@@ -155,7 +155,7 @@ public class BirdLoop_SuperAdvance : MonoBehaviour {
         {
             random = Random.Range(0, currentBase);
 
-            if (random <= pathOptions[i].percent)
+            if (random < pathOptions[i].percent)
             {
 
                 chosenPath = pathOptions[i].pathName;

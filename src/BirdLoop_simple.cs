@@ -36,7 +36,7 @@ public class BirdLoop_simple : MonoBehaviour {
         {
             random = Random.Range(0, currentBase);
 
-            if (random <= paths[i].percent)
+            if (random < paths[i].percent)
             {
                 
                 chosenPath = paths[i].pathName;

@@ -76,7 +76,7 @@ public class CarChoice
         {
             random = Random.Range(0, currentBase);
 
-            if (random <= paths[i].percent)
+            if (random < paths[i].percent)
             {
 
                 chosenPath = paths[i].pathName;
@@ -108,7 +108,7 @@ public class CarChoice
         {
             random = Random.Range(0, currentBase);
 
-            if (random <= carpool[i].percent)
+            if (random < carpool[i].percent)
             {
 
                 chosenCar = carpool[i].Car;
