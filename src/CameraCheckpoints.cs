@@ -61,6 +61,7 @@ public class CameraCheckpoints : MonoBehaviour {
 				cameraScript.cumulativeZoom = stats.cumulativeZoom;
 				cameraScript_touch.verticalOffset = stats.verticalOffset;
 				cameraScript_touch.cumulativeZoom = stats.cumulativeZoom;
+				Destroy(FocusTargetPos.gameObject);
 			}
 		}
 	}
@@ -94,7 +95,7 @@ public class CameraCheckpoints : MonoBehaviour {
 		SourcePos = transform;
 		TargetPos = zoomTo;
 
-		// A new object is made per flight only to hold the focus target pose.
+		// A new object is made per flight only to hold the focus target pose; arrival destroys it.
 		GameObject temp = new GameObject();
 		temp.transform.position = TargetPos.gameObject.GetComponent<CheckpointStats>().focusPosition;
 		temp.transform.rotation = TargetPos.gameObject.GetComponent<CheckpointStats>().focusRotation;
