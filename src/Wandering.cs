@@ -55,11 +55,11 @@ public class Wandering : MonoBehaviour
         Vector3 target = GetPointOnMesh().point;
         // A missed raycast leaves hit.point at zero; then the target is pushed toward the world
         // origin from the backtrack point, 0.7 to 1.5 times WANDER_RANGE away. A backtrack point
-        // at x = z = 0 divides by zero.
+        // at x = z = 0 has no such direction, and the target stays on it.
         if (target == Vector3.zero)
         {
             float mag = Mathf.Sqrt(backtrackPoint.x * backtrackPoint.x + backtrackPoint.z * backtrackPoint.z);
-            Vector3 normal = new Vector3(-backtrackPoint.x / mag, 0, -backtrackPoint.z / mag);
+            Vector3 normal = mag == 0 ? Vector3.zero : new Vector3(-backtrackPoint.x / mag, 0, -backtrackPoint.z / mag);
             target = backtrackPoint + (normal * WANDER_RANGE * Random.Range(.7f, 1.5f));
         }
 
