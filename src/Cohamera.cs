@@ -79,19 +79,19 @@ public class Cohamera : MonoBehaviour {
 			invertMouse = bool.Parse(temp.Substring(temp.IndexOf("=")+1, (temp.IndexOf("\n")-temp.IndexOf("="))));
 		}
 		
-		float cameraMax;
-		float cameraMin;
-		float cameraZMax;
-		float cameraZMin;
+		float zMax;
+		float zMin;
+		float xMax;
+		float xMin;
 		
-		// Focus bounds come from the plane collider: z range here, x range next, stored as Rect x
-		// and y.
-		cameraMax = CameraPlane.transform.position.z + (CameraPlane.collider.bounds.size.z/2);
-		cameraMin = CameraPlane.transform.position.z - (CameraPlane.collider.bounds.size.z/2);
-		cameraZMax = CameraPlane.transform.position.x + (CameraPlane.collider.bounds.size.x/2);
-		cameraZMin = CameraPlane.transform.position.x - (CameraPlane.collider.bounds.size.x/2);
+		// Focus bounds come from the plane collider, its x range as the Rect's x and its z range as
+		// the Rect's y.
+		zMax = CameraPlane.transform.position.z + (CameraPlane.collider.bounds.size.z/2);
+		zMin = CameraPlane.transform.position.z - (CameraPlane.collider.bounds.size.z/2);
+		xMax = CameraPlane.transform.position.x + (CameraPlane.collider.bounds.size.x/2);
+		xMin = CameraPlane.transform.position.x - (CameraPlane.collider.bounds.size.x/2);
 		
-		CameraArea = new Rect(cameraZMin, cameraMin, cameraZMax-cameraZMin, cameraMax-cameraMin);
+		CameraArea = new Rect(xMin, zMin, xMax-xMin, zMax-zMin);
 	}
 	
 	void Update()

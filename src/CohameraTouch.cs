@@ -100,17 +100,17 @@ public class CohameraTouch : MonoBehaviour {
 			invertMouse = bool.Parse(temp.Substring(temp.IndexOf("=")+1, (temp.IndexOf("\n")-temp.IndexOf("="))));
 		}
 		
-		float cameraMax;
-		float cameraMin;
-		float cameraZMax;
-		float cameraZMin;
+		float zMax;
+		float zMin;
+		float xMax;
+		float xMin;
 		
-		cameraMax = CameraPlane.transform.position.z + (CameraPlane.collider.bounds.size.z/2);
-		cameraMin = CameraPlane.transform.position.z - (CameraPlane.collider.bounds.size.z/2);
-		cameraZMax = CameraPlane.transform.position.x + (CameraPlane.collider.bounds.size.x/2);
-		cameraZMin = CameraPlane.transform.position.x - (CameraPlane.collider.bounds.size.x/2);
+		zMax = CameraPlane.transform.position.z + (CameraPlane.collider.bounds.size.z/2);
+		zMin = CameraPlane.transform.position.z - (CameraPlane.collider.bounds.size.z/2);
+		xMax = CameraPlane.transform.position.x + (CameraPlane.collider.bounds.size.x/2);
+		xMin = CameraPlane.transform.position.x - (CameraPlane.collider.bounds.size.x/2);
 		
-		CameraArea = new Rect(cameraZMin, cameraMin, cameraZMax-cameraZMin, cameraMax-cameraMin);
+		CameraArea = new Rect(xMin, zMin, xMax-xMin, zMax-zMin);
 	}
 	
 	void Update()
