@@ -114,8 +114,7 @@ public class Cohamera : MonoBehaviour {
 			EnableControls();
 		}
 
-		// Degrees to radians.
-		float h = 0.0174532925f * HorizontalRotation;
+		float h = Mathf.Deg2Rad * HorizontalRotation;
 	   
 		Vector3 right;
 		right.x = Mathf.Cos(h);

@@ -126,7 +126,7 @@ public class CohameraTouch : MonoBehaviour {
 				mousePosLastFrame = Input.mousePosition;
 			}
 
-			float h = 0.0174532925f * HorizontalRotation;
+			float h = Mathf.Deg2Rad * HorizontalRotation;
 		   
 			Vector3 right;
 			right.x = Mathf.Cos(h);
