@@ -64,19 +64,19 @@ public class Cohamera : MonoBehaviour {
 		if(System.IO.File.Exists(Application.dataPath + "/Controls.cfg"))
 		{
 			// The added newline ends the last line too, as the parsing below expects of each line.
-			string temp = System.IO.File.ReadAllText(Application.dataPath + "/Controls.cfg") + "\n";
+			string config = System.IO.File.ReadAllText(Application.dataPath + "/Controls.cfg") + "\n";
 			// Substring length runs to the newline inclusive; int.Parse tolerates that trailing
 			// whitespace but throws on other malformed values.
-			MovementSpeed = int.Parse(temp.Substring(temp.IndexOf("=")+1, (temp.IndexOf("\n")-temp.IndexOf("="))));
-			temp = temp.Remove(0,temp.IndexOf("\n")+1);
+			MovementSpeed = int.Parse(config.Substring(config.IndexOf("=")+1, (config.IndexOf("\n")-config.IndexOf("="))));
+			config = config.Remove(0,config.IndexOf("\n")+1);
 			// One value drives both vertical and horizontal sensitivity.
-			int savedInt = int.Parse(temp.Substring(temp.IndexOf("=")+1, (temp.IndexOf("\n")-temp.IndexOf("="))));
-			VerticalSensitivity = savedInt;
-			HorizontalSensitivity = savedInt;
-			temp = temp.Remove(0,temp.IndexOf("\n")+1);
-			ZoomSensitivity = int.Parse(temp.Substring(temp.IndexOf("=")+1, (temp.IndexOf("\n")-temp.IndexOf("="))));
-			temp = temp.Remove(0,temp.IndexOf("\n")+1);
-			invertMouse = bool.Parse(temp.Substring(temp.IndexOf("=")+1, (temp.IndexOf("\n")-temp.IndexOf("="))));
+			int mouseSensitivity = int.Parse(config.Substring(config.IndexOf("=")+1, (config.IndexOf("\n")-config.IndexOf("="))));
+			VerticalSensitivity = mouseSensitivity;
+			HorizontalSensitivity = mouseSensitivity;
+			config = config.Remove(0,config.IndexOf("\n")+1);
+			ZoomSensitivity = int.Parse(config.Substring(config.IndexOf("=")+1, (config.IndexOf("\n")-config.IndexOf("="))));
+			config = config.Remove(0,config.IndexOf("\n")+1);
+			invertMouse = bool.Parse(config.Substring(config.IndexOf("=")+1, (config.IndexOf("\n")-config.IndexOf("="))));
 		}
 		
 		float zMax;
