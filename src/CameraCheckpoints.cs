@@ -96,12 +96,12 @@ public class CameraCheckpoints : MonoBehaviour {
 		TargetPos = zoomTo;
 
 		// A new object is made per flight only to hold the focus target pose; arrival destroys it.
-		GameObject temp = new GameObject();
-		temp.transform.position = TargetPos.gameObject.GetComponent<CheckpointStats>().focusPosition;
-		temp.transform.rotation = TargetPos.gameObject.GetComponent<CheckpointStats>().focusRotation;
+		GameObject focusTarget = new GameObject();
+		focusTarget.transform.position = TargetPos.gameObject.GetComponent<CheckpointStats>().focusPosition;
+		focusTarget.transform.rotation = TargetPos.gameObject.GetComponent<CheckpointStats>().focusRotation;
 
 		FocusSourcePos = cameraScript.CameraFocus.transform;
-		FocusTargetPos = temp.transform;
+		FocusTargetPos = focusTarget.transform;
 
 		tweening = true;
 	}
