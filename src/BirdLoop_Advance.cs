@@ -48,7 +48,7 @@ public class BirdLoop_Advance : MonoBehaviour {
         timeTraveled = loopTime * pathPercent;
         // Percent width of one waypoint segment; a path of 5 nodes gives 0.25. A one-node path
         // divides by zero.
-        stepSize = 1f / (float)(iTweenPath.GetPath(currentPath).Length - 1);
+        stepSize = 1f / (iTweenPath.GetPath(currentPath).Length - 1);
         iTween.PutOnPath(gameObject, iTweenPath.GetPath(currentPath), pathPercent);
         iTween.PutOnPath(lookAtTarget, iTweenPath.GetPath(currentPath), pathPercent + .01f);
     }
@@ -57,7 +57,7 @@ public class BirdLoop_Advance : MonoBehaviour {
     {
         currentPath = PathSelector();
         loopTime = iTween.PathLength(iTweenPath.GetPath(currentPath)) / speed;
-        stepSize = 1f / (float)(iTweenPath.GetPath(currentPath).Length - 1);
+        stepSize = 1f / (iTweenPath.GetPath(currentPath).Length - 1);
         iTween.PutOnPath(gameObject, iTweenPath.GetPath(currentPath), 0f);
         iTween.PutOnPath(lookAtTarget, iTweenPath.GetPath(currentPath), .01f);
     }

@@ -39,7 +39,7 @@ public class BirdLoop_SuperAdvance : MonoBehaviour {
         loopTime = iTween.PathLength(iTweenPath.GetPath(currentPath)) / speed;
         timeTraveled = loopTime * pathPercent;
         // Segment width in percent per waypoint; a one-node path divides by zero.
-        stepSize = 1f / (float)(iTweenPath.GetPath(currentPath).Length - 1);
+        stepSize = 1f / (iTweenPath.GetPath(currentPath).Length - 1);
         iTween.PutOnPath(gameObject, iTweenPath.GetPath(currentPath), pathPercent);
         iTween.PutOnPath(lookAtTarget, iTweenPath.GetPath(currentPath), pathPercent + .01f);
     }
@@ -48,7 +48,7 @@ public class BirdLoop_SuperAdvance : MonoBehaviour {
     {
         currentPath = PathSelector();
         loopTime = iTween.PathLength(iTweenPath.GetPath(currentPath)) / speed;
-        stepSize = 1f / (float)(iTweenPath.GetPath(currentPath).Length - 1);
+        stepSize = 1f / (iTweenPath.GetPath(currentPath).Length - 1);
         iTween.PutOnPath(gameObject, iTweenPath.GetPath(currentPath), 0f);
         iTween.PutOnPath(lookAtTarget, iTweenPath.GetPath(currentPath), .01f);
     }
