@@ -111,8 +111,8 @@ public class Wandering : MonoBehaviour
     {
         // Probes downward from one object height above its position to keep it glued to the
         // ground.
-        Bounds GO = gameObject.collider.bounds;
-        float height = GO.size.y;
+        Bounds bounds = gameObject.collider.bounds;
+        float height = bounds.size.y;
         Vector3 raycaststart = gameObject.transform.position;
         raycaststart.y += height;
         Vector3 raycastdir = Vector3.down;
