@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
+using Step = TimeState.events;
 
 /// <summary>
 /// Builds the two levels as Unity would load them: every script on an object with the components
@@ -85,11 +86,13 @@ public static class Levels {
 		control.newbbuiltColor = new Color (0.2f, 0.8f, 0.2f);
 		control.razingColor = new Color (0.9f, 0.2f, 0.2f);
 		control.normalColor = new Color (0.8f, 0.8f, 0.8f);
-		TimeState.events[] all = (TimeState.events[])Enum.GetValues (typeof(TimeState.events));
 		control.Months = new[] {
-			Stage (new[] { oldWing, clinic }, new[] { fence }, new[] { tent }, new[] { brick }, new[] { oldWing }, new GameObject[0], all [1], all [3], all [5], all [6], all [0], all [2], all [4], all [7]),
-			Stage (new[] { clinic, newWing }, new[] { fence, crane }, new[] { scaffold }, new[] { brick, glass }, new[] { clinic }, new[] { newWing }, all [8], all [1], all [0], all [3], all [2], all [5], all [4], all [9]),
-			Stage (new[] { clinic, newWing, tower }, new GameObject[0], new[] { scaffold }, new[] { glass }, new GameObject[0], new[] { tower }, all [1], all [6], all [0], all [2], all [3], all [5], all [4], all [7])
+			Stage (new[] { oldWing, clinic }, new[] { fence }, new[] { tent }, new[] { brick }, new[] { oldWing }, new GameObject[0],
+				Step.AnimateOut, Step.PopOut, Step.FadeOut, Step.MaterializeOut, Step.AnimateIn, Step.PopIn, Step.FadeIn, Step.MaterializeIn),
+			Stage (new[] { clinic, newWing }, new[] { fence, crane }, new[] { scaffold }, new[] { brick, glass }, new[] { clinic }, new[] { newWing },
+				Step.MaterializeOutNoWait, Step.AnimateOut, Step.AnimateIn, Step.PopOut, Step.PopIn, Step.FadeOut, Step.FadeIn, Step.MaterializeInNoWait),
+			Stage (new[] { clinic, newWing, tower }, new GameObject[0], new[] { scaffold }, new[] { glass }, new GameObject[0], new[] { tower },
+				Step.AnimateOut, Step.MaterializeOut, Step.AnimateIn, Step.PopIn, Step.PopOut, Step.FadeOut, Step.FadeIn, Step.MaterializeIn)
 		};
 
 		GameObject focus = new GameObject ("CameraFocus");
@@ -210,7 +213,7 @@ public static class Levels {
 		camera.ZoomMax = 100;
 	}
 
-	static TimeState Stage (GameObject[] present, GameObject[] pops, GameObject[] fades, Material[] materials, GameObject[] red, GameObject[] green, params TimeState.events[] order) {
+	static TimeState Stage (GameObject[] present, GameObject[] pops, GameObject[] fades, Material[] materials, GameObject[] red, GameObject[] green, params Step[] order) {
 		return new TimeState {
 			presentObjects = new List<GameObject> (present),
 			presentObjects_pop = new List<GameObject> (pops),
